@@ -1,0 +1,11 @@
+namespace AppodealAds.Unity.Common
+{
+    /// <summary>
+    /// Receives the result code of each permission request.
+    /// </summary>
+    public interface IPermissionGrantedListener
+    {
+        void writeExternalStorageResponse(int result);
+        void accessCoarseLocationResponse(int result);
+    }
+}
