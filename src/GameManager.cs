@@ -657,6 +657,13 @@ public class GameManager : MonoBehaviour
     /// </summary>
     public void StartPlay()
     {
+        if (m_ModePlay == 2 && !m_NonReclama && Time.time - m_TimeLastVideo > m_TimeDeltaVideo)
+        {
+            m_CanvasMenu.SetActive(false);
+            m_CanvasPayArcada.SetActive(true);
+            return;
+        }
+
         for (int i = 0; i < m_TargetObject.Length; i++)
         {
             if (!m_TargetObject[i])

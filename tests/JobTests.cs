@@ -164,6 +164,28 @@ public class JobTests : GameTest
     }
 
     [Fact]
+    public void Job10_EndlessAsksForAnAdOrAPurchaseThenShowsAdsWhenDue()
+    {
+        Do("wait 1", "OpenMenu", "click ModePlay2", "click Play");
+        Assert.True(Game.m_CanvasPayArcada.activeSelf);
+        Assert.False(Game.m_CanvasMenu.activeSelf);
+        Assert.Equal(0, Active(Game.m_TargetObject));
+
+        Do("SeeReclame");
+        Assert.False(Game.m_CanvasPayArcada.activeSelf);
+        Assert.Equal(72, Active(Game.m_TargetObject));
+        Assert.Equal(1, Count("Ad network shows a rewarded video"));
+
+        Do("wait 88");
+        Assert.False(Game.m_TextAds.activeSelf);
+        Do("wait 1");
+        Assert.True(Game.m_TextAds.activeSelf);
+        Do("click Reset", "wait 0.02");
+        Assert.Equal(1, Count("Ad network shows an interstitial"));
+        Assert.False(Game.m_TextAds.activeSelf);
+    }
+
+    [Fact]
     public void Job11_PuzzleFillsTheGridHintsAndReshufflesABoardWithNoGroup()
     {
         Do("OpenMenu", "click ModePlay3", "click Play");
@@ -199,9 +221,11 @@ public class JobTests : GameTest
         Do("BuyConsumable 0");
         Assert.Equal(1, Count("two_months_out"));
         Assert.False(Game.m_NonReclama);
-        Do("BuyNonConsumable 0");
+        Do("wait 1", "OnlyOpenMenu", "click ModePlay2", "click Play", "BuyNonConsumable 0");
         Assert.True(Game.m_NonReclama);
         Assert.False(Game.m_ButtonPay.activeSelf);
+        Assert.False(Game.m_CanvasPayArcada.activeSelf);
+        Assert.Equal(72, Active(Game.m_TargetObject));
 
         Launch();
         Assert.True(Game.m_NonReclama);
