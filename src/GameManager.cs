@@ -274,8 +274,8 @@ public class GameManager : MonoBehaviour
     }
 
     /// <summary>
-    /// 1 is river, 2 is wood, 3 is night. Only night turns the bubble lights on. The loops stop at
-    /// the first null, which they expect in both arrays at the same index.
+    /// 1 is river, 2 is wood, 3 is night. Only night turns the bubble lights on. Each set's loop
+    /// stops at that set's first null.
     /// </summary>
     public void SetModeWorld(int i)
     {
@@ -289,6 +289,12 @@ public class GameManager : MonoBehaviour
                     break;
 
                 m_TargetObject[j].m_Light.enabled = false;
+            }
+            for (int j = 0; j < m_TargetObject2.Length; j++)
+            {
+                if (!m_TargetObject2[j])
+                    break;
+
                 m_TargetObject2[j].m_Light.enabled = false;
             }
 
@@ -311,6 +317,12 @@ public class GameManager : MonoBehaviour
                     break;
 
                 m_TargetObject[j].m_Light.enabled = false;
+            }
+            for (int j = 0; j < m_TargetObject2.Length; j++)
+            {
+                if (!m_TargetObject2[j])
+                    break;
+
                 m_TargetObject2[j].m_Light.enabled = false;
             }
 
@@ -333,6 +345,12 @@ public class GameManager : MonoBehaviour
                     break;
 
                 m_TargetObject[j].m_Light.enabled = true;
+            }
+            for (int j = 0; j < m_TargetObject2.Length; j++)
+            {
+                if (!m_TargetObject2[j])
+                    break;
+
                 m_TargetObject2[j].m_Light.enabled = true;
             }
 

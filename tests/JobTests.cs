@@ -88,13 +88,13 @@ public class JobTests : GameTest
         Assert.True(Game.m_FonNight.isPlaying);
         Assert.Equal(Game.m_PosNight.transform.position, Game.m_GalkaWorld.transform.position);
         Assert.Equal(Game.m_PosNight2.transform.position, Game.m_GalkaWorld2.transform.position);
-        Assert.All(Game.m_TargetObject.Where(t => t), t => Assert.True(t.m_Light.enabled));
+        Assert.All(Game.m_TargetObject.Concat(Game.m_TargetObject2).Where(t => t), t => Assert.True(t.m_Light.enabled));
 
         Do("SetModeWorld 2");
         Assert.True(Game.m_WorldWood.activeSelf);
         Assert.False(Game.m_FonNight.isPlaying);
         Assert.True(Game.m_FonWood.isPlaying);
-        Assert.All(Game.m_TargetObject.Where(t => t), t => Assert.False(t.m_Light.enabled));
+        Assert.All(Game.m_TargetObject.Concat(Game.m_TargetObject2).Where(t => t), t => Assert.False(t.m_Light.enabled));
     }
 
     [Fact]
