@@ -424,7 +424,7 @@ public class GameManager : MonoBehaviour
 
         m_CurrentRound += 1000;
         string s2 = IntToString(m_CurrentRound.ToString());
-        if (m_ModePlay == 1)
+        if (m_ModePlay == 1 || m_ModePlay == 3)
             m_TextCurrentRound.text = s2;
         else
             m_TextCurrentArcada.text = s2;

@@ -88,6 +88,16 @@ public class RuleTests : GameTest
     }
 
     [Fact]
+    public void EmptyingThePuzzleBoardShowsTheBonusInTheVisibleScore()
+    {
+        Do("OpenMenu", "click ModePlay3", "click Play");
+        Place(Game.m_TargetObject2, ("red", -4.5f, -8.5f), ("red", -3.2f, -8.5f), ("red", -1.9f, -8.5f));
+        Pop(-4.5f, -8.5f);
+        Assert.True(Game.m_TextCurrentRound.gameObject.activeSelf);
+        Assert.Equal("1'015", Game.m_TextCurrentRound.text);
+    }
+
+    [Fact]
     public void ThePuzzleEndsAtTheReshuffleAfterTheLastRound()
     {
         Do("OpenMenu", "click ModePlay3", "click Play");
