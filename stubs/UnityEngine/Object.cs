@@ -218,8 +218,9 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// Copies what Unity serialises: every field of an engine component, the public fields of
-        /// a script. References into the copied hierarchy are pointed at the copy.
+        /// Copies what Unity serialises: every field of an engine component (not the loop's own
+        /// state), the public fields of a script. References into the copied hierarchy are pointed
+        /// at the copy.
         /// </summary>
         internal void CopyTo(Component target, Dictionary<Object, Object> map)
         {
@@ -228,10 +229,13 @@ namespace UnityEngine
 
             for (Type type = GetType(); type != typeof(Component); type = type.BaseType)
             {
+                if (type == typeof(MonoBehaviour))
+                    continue;
+
                 bool engine = type.Assembly == typeof(Component).Assembly;
                 foreach (FieldInfo field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    if (field.IsNotSerialized || (!engine && !field.IsPublic))
+                    if (!engine && !field.IsPublic)
                         continue;
 
                     field.SetValue(target, Remap(field.GetValue(this), map));
@@ -300,7 +304,7 @@ namespace UnityEngine
 
     public class MonoBehaviour : Behaviour
     {
-        [NonSerialized] internal bool m_Started;
+        internal bool m_Started;
 
         internal bool Live
         {
