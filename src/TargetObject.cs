@@ -209,18 +209,22 @@ public class TargetObject : MonoBehaviour
 
     /// <summary>
     /// Flood fill over touching bubbles of the same type. i == 0 starts a new search, clears every
-    /// m_YetFind in m_TargetObject and sets the count to 1. Each bubble reached adds one.
+    /// m_YetFind in the set it searches and sets the count to 1. Each bubble reached adds one.
     /// </summary>
     public void FindAndDestroy(int i)
     {
+        // переберем все обьекты на счету
+        TargetObject[] array = m_GameManager.m_TargetObject;
+        // Mode 3 looks for neighbours in m_TargetObject2.
+        if (m_GameManager.m_ModePlay == 3) array = m_GameManager.m_TargetObject2;
         if (i == 0)
         {
             m_GameManager.m_CountBubble = 1;
-            for (int j = 0; j < m_GameManager.m_TargetObject.Length; j++)
+            for (int j = 0; j < array.Length; j++)
             {
-                if (m_GameManager.m_TargetObject[j])
+                if (array[j])
                 {
-                    m_GameManager.m_TargetObject[j].m_YetFind = false;
+                    array[j].m_YetFind = false;
                 }
             }
         }
@@ -231,10 +235,6 @@ public class TargetObject : MonoBehaviour
         // Marked before its neighbours are scanned, so the recursion never comes back here.
         // Without this, two neighbours would call each other forever.
         m_YetFind = true;
-        // переберем все обьекты на счету
-        TargetObject[] array = m_GameManager.m_TargetObject;
-        // Mode 3 looks for neighbours in m_TargetObject2.
-        if (m_GameManager.m_ModePlay == 3) array = m_GameManager.m_TargetObject2;
         foreach (TargetObject targetObject in array)
         {
             if (targetObject == null)

@@ -18,6 +18,19 @@ public class RuleTests : GameTest
         Assert.False(Game.m_IsOver);
     }
 
+    [Fact]
+    public void APuzzleBubbleHeldInAnotherModeIsNotPoppedWithAChainBackInThePuzzle()
+    {
+        Do("OpenMenu", "click ModePlay3", "click Play");
+        Place(Game.m_TargetObject2, Row("red", 3));
+        Do("click Menu", "click ModePlay1", "click Menu");
+        Pop(4f, 6f);
+        Do("click Menu", "click ModePlay3", "click Menu");
+        Pop(-4f, 0f);
+        Assert.Equal(15, Game.m_CurrentRound);
+        Assert.Equal(1, Active(Game.m_TargetObject2));
+    }
+
     [Theory]
     [InlineData(3, 15)]
     [InlineData(4, 28)]
