@@ -1412,6 +1412,11 @@ public class GameManager : MonoBehaviour
             // In the timed round after time ran out, the queued chain is dropped unscored.
             if (m_TimeStart == 0f)
             {
+                for (int i = 0; i < m_BumBubble.Length; i++)
+                {
+                    m_BumBubble[i] = null;
+                }
+
                 m_IsBumBubble = false;
                 m_TimePeriodStart += 100;
                 m_CountBubble = 0;

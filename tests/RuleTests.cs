@@ -31,6 +31,19 @@ public class RuleTests : GameTest
         Assert.Equal(1, Active(Game.m_TargetObject2));
     }
 
+    [Fact]
+    public void AChainCutShortByTheEndOfTheRoundPopsNothingInTheNextRound()
+    {
+        Do("OpenMenu", "click Play");
+        Place(Game.m_TargetObject, Row("red", 8));
+        Do("wait 89.5");
+        Pop(-4f, 0f);
+        Do("StartPlay");
+        Place(Game.m_TargetObject, Row("red", 3));
+        Pop(-4f, 0f);
+        Assert.Equal(15, Game.m_CurrentRound);
+    }
+
     [Theory]
     [InlineData(3, 15)]
     [InlineData(4, 28)]
