@@ -664,7 +664,7 @@ public class GameManager : MonoBehaviour
         if (AppodealAds.Unity.Api.Appodeal.isLoaded(AppodealAds.Unity.Api.Appodeal.INTERSTITIAL) && !m_NonReclama)
         {
             m_TimeLastInter = Time.time;
-            m_TimeDelayInter = 10000f;
+            m_TimeDelayInter = 100000f;
             m_Adv.ShowInter();
         }
     }
