@@ -901,8 +901,8 @@ public class GameManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Mouse state is polled here and can miss a button-up that falls between physics steps. The
-    /// trail hides 0.3 s after release.
+    /// Mouse state is polled here. The first physics step without the button held takes the
+    /// release, so none is missed between steps. The trail hides 0.3 s after release.
     /// </summary>
     private void FixedUpdate()
     {
@@ -917,7 +917,7 @@ public class GameManager : MonoBehaviour
         }
         else
         {
-            if (Input.GetMouseButtonUp(0))
+            if (m_IsSled && m_TimeSledEnd == 0f)
             {
                 m_TimeSledEnd = Time.time;
             }

@@ -29,7 +29,6 @@ namespace UnityEngine
             s_Frames = 0;
             Time.time = 0f;
             Input.Release();
-            Input.EndFrame();
             Application.hasQuit = false;
         }
 
@@ -83,8 +82,6 @@ namespace UnityEngine
                     DestroyNow(due.Key);
                 }
             }
-
-            Input.EndFrame();
         }
 
         /// <summary>
@@ -217,18 +214,12 @@ namespace UnityEngine
     public static class Input
     {
         private static bool s_Held;
-        private static bool s_Up;
 
         public static Vector3 mousePosition { get; private set; }
 
         public static bool GetMouseButton(int button)
         {
             return button == 0 && s_Held;
-        }
-
-        public static bool GetMouseButtonUp(int button)
-        {
-            return button == 0 && s_Up;
         }
 
         public static void Press(Vector3 boardPoint)
@@ -239,13 +230,7 @@ namespace UnityEngine
 
         public static void Release()
         {
-            s_Up = s_Held;
             s_Held = false;
-        }
-
-        internal static void EndFrame()
-        {
-            s_Up = false;
         }
     }
 
