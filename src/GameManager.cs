@@ -399,17 +399,17 @@ public class GameManager : MonoBehaviour
                 return;
         }
 
-        TargetObject[] tt = m_TargetObject;
+        TargetObject[] bubbles = m_TargetObject;
         if (m_ModePlay == 3)
-            tt = m_TargetObject2;
+            bubbles = m_TargetObject2;
 
-        for (int i = 0; i < tt.Length; i++)
+        for (int i = 0; i < bubbles.Length; i++)
         {
-            if (tt[i])
+            if (bubbles[i])
             {
                 // Any active bubble means the board isn't cleared. A null entry marks the end of
                 // the filled part of the array.
-                if (tt[i].gameObject.activeSelf) return;
+                if (bubbles[i].gameObject.activeSelf) return;
             }
             else
             {
@@ -1352,18 +1352,18 @@ public class GameManager : MonoBehaviour
     private void BumBubble()
     {
         m_IsSetCountBubble = false;
-        TargetObject[] tt = m_TargetObject;
+        TargetObject[] bubbles = m_TargetObject;
         if (m_ModePlay == 3)
-            tt = m_TargetObject2;
+            bubbles = m_TargetObject2;
 
         if (m_CountBubble < 3)
         {
-            for (int i = 0; i < tt.Length; i++)
+            for (int i = 0; i < bubbles.Length; i++)
             {
-                if (tt[i])
+                if (bubbles[i])
                 {
-                    if (tt[i].m_YetFind)
-                        tt[i].m_YetFind = false;
+                    if (bubbles[i].m_YetFind)
+                        bubbles[i].m_YetFind = false;
                 }
             }
             m_IsBumBubble = false;
@@ -1377,21 +1377,21 @@ public class GameManager : MonoBehaviour
             return;
         }
 
-        List<TargetObject> lbb = new List<TargetObject>();
-        for (int i = 0; i < tt.Length; i++)
+        List<TargetObject> found = new List<TargetObject>();
+        for (int i = 0; i < bubbles.Length; i++)
         {
-            if (tt[i])
+            if (bubbles[i])
             {
-                if (tt[i].m_YetFind)
-                    lbb.Add(tt[i]);
+                if (bubbles[i].m_YetFind)
+                    found.Add(bubbles[i]);
             }
         }
 
 
         // m_BumBubble holds 100 slots, so a chain longer than 100 would overflow it.
-        for (int i = 0; i < lbb.Count; i++)
+        for (int i = 0; i < found.Count; i++)
         {
-            m_BumBubble[i] = lbb[i];
+            m_BumBubble[i] = found[i];
         }
 
         m_IsBumBubble = true;
@@ -1531,10 +1531,10 @@ public class GameManager : MonoBehaviour
                 float z = Random.Range(-8.5f, 6.5f);
                 Vector3 pos = new Vector3(x, 0f, z);
 
-                TargetObject tt = Instantiate(m_PrefabTarget[j], pos, new Quaternion(0, 0, 0, 0)).GetComponent<TargetObject>();
-                tt.m_GameManager = this;
-                tt.m_Light.enabled = false;
-                m_TargetObject[i * m_MaxType + j] = tt;
+                TargetObject bubble = Instantiate(m_PrefabTarget[j], pos, new Quaternion(0, 0, 0, 0)).GetComponent<TargetObject>();
+                bubble.m_GameManager = this;
+                bubble.m_Light.enabled = false;
+                m_TargetObject[i * m_MaxType + j] = bubble;
             }
         }
 
@@ -1546,10 +1546,10 @@ public class GameManager : MonoBehaviour
                 float z = Random.Range(-8.5f, 6.5f);
                 Vector3 pos = new Vector3(x, 0f, z);
 
-                TargetObject tt2 = Instantiate(m_PrefabTarget2[j], pos, new Quaternion(0, 0, 0, 0)).GetComponent<TargetObject>();
-                tt2.m_GameManager = this;
-                tt2.m_Light.enabled = false;
-                m_TargetObject2[i * m_MaxType + j] = tt2;
+                TargetObject bubble = Instantiate(m_PrefabTarget2[j], pos, new Quaternion(0, 0, 0, 0)).GetComponent<TargetObject>();
+                bubble.m_GameManager = this;
+                bubble.m_Light.enabled = false;
+                m_TargetObject2[i * m_MaxType + j] = bubble;
             }
         }
     }
@@ -1620,7 +1620,7 @@ public class GameManager : MonoBehaviour
     /// </summary>
     public void Moving2()
     {
-        List<Vector3> l = new List<Vector3>();
+        List<Vector3> cells = new List<Vector3>();
         int ss = 96;
         for (int i = 0; i < ss; i++)
         {
@@ -1628,7 +1628,7 @@ public class GameManager : MonoBehaviour
             // is the row index.
             float z = -8.5f + Mathf.CeilToInt(i / 8) * 1.3f;
             float x = -4.5f + (i - Mathf.CeilToInt(i / 8) * 8) * 1.3f;
-            l.Add(new Vector3(x, 0, z));
+            cells.Add(new Vector3(x, 0, z));
         }
 
         for (int i = 0; i < m_TargetObject2.Length; i++)
@@ -1638,10 +1638,10 @@ public class GameManager : MonoBehaviour
 
             // Random.Range with int arguments excludes the upper bound, so the last cell left in
             // the list is never picked.
-            int i2 = Random.Range(0, l.Count - 1);
+            int cell = Random.Range(0, cells.Count - 1);
 
-            m_TargetObject2[i].transform.position = l[i2];
-            l.Remove(l[i2]);
+            m_TargetObject2[i].transform.position = cells[cell];
+            cells.Remove(cells[cell]);
             m_TargetObject2[i].m_YetFind = false;
             m_TargetObject2[i].gameObject.SetActive(true);
         }
@@ -1669,7 +1669,7 @@ public class GameManager : MonoBehaviour
         // Restarts the 15 second wait before SearchCombi looks for a hint again.
         m_TimeSearch = Time.time;
 
-        List<Vector3> l = new List<Vector3>();
+        List<Vector3> cells = new List<Vector3>();
         int ss = 96;
         for (int i = 0; i < ss; i++)
         {
@@ -1687,7 +1687,7 @@ public class GameManager : MonoBehaviour
                 }
             }
 
-            l.Add(v);
+            cells.Add(v);
         }
 
         int pp = 0;
@@ -1700,16 +1700,16 @@ public class GameManager : MonoBehaviour
             // old objects end up pointing at destroyed objects.
             Destroy(m_TargetObject2[i].gameObject);
 
-            TargetObject tt2 = Instantiate(m_PrefabTarget2[pp], Vector3.zero, new Quaternion(0, 0, 0, 0)).GetComponent<TargetObject>();
-            tt2.m_GameManager = this;
+            TargetObject bubble = Instantiate(m_PrefabTarget2[pp], Vector3.zero, new Quaternion(0, 0, 0, 0)).GetComponent<TargetObject>();
+            bubble.m_GameManager = this;
             // The light state is set here because new instances do not inherit the night-world
             // lighting that SetModeWorld applied.
             if (m_ModeWorld == 3)
-                tt2.m_Light.enabled = true;
+                bubble.m_Light.enabled = true;
             else
-                tt2.m_Light.enabled = false;
+                bubble.m_Light.enabled = false;
 
-            m_TargetObject2[i] = tt2;
+            m_TargetObject2[i] = bubble;
             // Cycles the prefab index 0,1,2,3,0..., so the four types stay evenly mixed whatever
             // the old bubbles were.
             if (pp < 3)
@@ -1717,10 +1717,10 @@ public class GameManager : MonoBehaviour
             else
                 pp = 0;
 
-            int i2 = 0;
-            i2 = Random.Range(0, l.Count - 1);
-            m_TargetObject2[i].transform.position = l[i2];
-            l.Remove(l[i2]);
+            int cell = 0;
+            cell = Random.Range(0, cells.Count - 1);
+            m_TargetObject2[i].transform.position = cells[cell];
+            cells.Remove(cells[cell]);
             m_TargetObject2[i].m_YetFind = false;
             m_TargetObject2[i].gameObject.SetActive(true);
         }
@@ -1755,7 +1755,7 @@ public class GameManager : MonoBehaviour
         if (Time.time - m_TimeSearch < 15f)
             return;
 
-        List<TargetObject> lonn = new List<TargetObject>();
+        List<TargetObject> activeBubbles = new List<TargetObject>();
         for (int i = 0; i < m_TargetObject2.Length; i++)
         {
             if (!m_TargetObject2[i])
@@ -1763,19 +1763,19 @@ public class GameManager : MonoBehaviour
 
             if (!m_TargetObject2[i].gameObject.activeSelf) continue;
 
-            lonn.Add(m_TargetObject2[i]);
+            activeBubbles.Add(m_TargetObject2[i]);
         }
 
         // No bubbles remain, so the reshuffle path runs, or the puzzle ends when it is the last
         // reshuffle.
-        if (lonn.Count == 0)
+        if (activeBubbles.Count == 0)
         {
             m_TimeSearch = 100000f;
             Moving2_Reset();
             return;
         }
 
-        foreach (TargetObject t in lonn)
+        foreach (TargetObject t in activeBubbles)
         {
             Collider[] hitColliders = Physics.OverlapSphere(t.transform.position, 0.7f);
             int s = 0;
@@ -1841,24 +1841,24 @@ public class GameManager : MonoBehaviour
             return;
 
 
-        List<TargetObject> lonn = new List<TargetObject>();
+        List<TargetObject> activeBubbles = new List<TargetObject>();
         for (int i = 0; i < m_TargetObject2.Length; i++)
         {
             if (!m_TargetObject2[i])
                 break;
 
             if (!m_TargetObject2[i].gameObject.activeSelf) continue;
-            lonn.Add(m_TargetObject2[i]);
+            activeBubbles.Add(m_TargetObject2[i]);
         }
 
-        if (lonn.Count == 0)
+        if (activeBubbles.Count == 0)
         {
             m_TimeSearch = 100000f;
             Moving2_Reset();
             return;
         }
 
-        foreach (TargetObject t in lonn)
+        foreach (TargetObject t in activeBubbles)
         {
             Rigidbody rb = t.GetComponent<Rigidbody>();
             if (rb)
@@ -1872,7 +1872,7 @@ public class GameManager : MonoBehaviour
         m_TimeLateSearchPazzle = 100000f;
 
         Debug.Log("Ищем конец раунда паззла");
-        foreach (TargetObject t in lonn)
+        foreach (TargetObject t in activeBubbles)
         {
             Collider[] hitColliders = Physics.OverlapSphere(t.transform.position, 0.7f);
             int s = 0;

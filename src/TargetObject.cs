@@ -77,8 +77,8 @@ public class TargetObject : MonoBehaviour
         if (m_Type != "bomba1") return;
         if (!gameObject.activeSelf) return;
         // Spin per step grows with age: 5 degrees at the start, 37 after eight seconds.
-        float num = 5f + 4f * (Time.time - m_TimeStartBomb);
-        transform.Rotate(new Vector3(0f, num, 0f), Space.Self);
+        float angle = 5f + 4f * (Time.time - m_TimeStartBomb);
+        transform.Rotate(new Vector3(0f, angle, 0f), Space.Self);
     }
     private void DeathBomb()
     {
@@ -102,8 +102,8 @@ public class TargetObject : MonoBehaviour
         if (!m_IsProverkaBomba) return;
         // The flag is cleared before scanning, so the blast runs once per time the flag is set.
         m_IsProverkaBomba = false;
-        TargetObject[] array = m_GameManager.m_TargetObject;
-        foreach (TargetObject targetObject in array)
+        TargetObject[] bubbles = m_GameManager.m_TargetObject;
+        foreach (TargetObject targetObject in bubbles)
         {
             // The scan stops at the first null, so the array must have no gaps before its last
             // bubble.
@@ -120,8 +120,8 @@ public class TargetObject : MonoBehaviour
         // Only bubbles at speed 2 or less are pushed. The Z push is |x| - 2.5 times m_KoeffForce:
         // x = 4 gives +1.5 times, x = 1 gives -1.5 times.
         if (m_rb3d.velocity.magnitude > 2f) return;
-        float num = Mathf.Abs(this.transform.position.x) - 2.5f;
-        Vector3 force = new Vector3(0f, 0f, num) * m_GameManager.m_KoeffForce;
+        float pushZ = Mathf.Abs(this.transform.position.x) - 2.5f;
+        Vector3 force = new Vector3(0f, 0f, pushZ) * m_GameManager.m_KoeffForce;
         m_rb3d.AddForce(force, ForceMode.Force);
     }
 
@@ -214,17 +214,17 @@ public class TargetObject : MonoBehaviour
     public void FindAndDestroy(int i)
     {
         // переберем все обьекты на счету
-        TargetObject[] array = m_GameManager.m_TargetObject;
+        TargetObject[] bubbles = m_GameManager.m_TargetObject;
         // Mode 3 looks for neighbours in m_TargetObject2.
-        if (m_GameManager.m_ModePlay == 3) array = m_GameManager.m_TargetObject2;
+        if (m_GameManager.m_ModePlay == 3) bubbles = m_GameManager.m_TargetObject2;
         if (i == 0)
         {
             m_GameManager.m_CountBubble = 1;
-            for (int j = 0; j < array.Length; j++)
+            for (int j = 0; j < bubbles.Length; j++)
             {
-                if (array[j])
+                if (bubbles[j])
                 {
-                    array[j].m_YetFind = false;
+                    bubbles[j].m_YetFind = false;
                 }
             }
         }
@@ -235,7 +235,7 @@ public class TargetObject : MonoBehaviour
         // Marked before its neighbours are scanned, so the recursion never comes back here.
         // Without this, two neighbours would call each other forever.
         m_YetFind = true;
-        foreach (TargetObject targetObject in array)
+        foreach (TargetObject targetObject in bubbles)
         {
             if (targetObject == null)
             {
@@ -281,8 +281,8 @@ public class TargetObject : MonoBehaviour
     {
         m_YetFindBomba = true;
         m_YetBombaGameObject = go;
-        TargetObject[] array = m_GameManager.m_TargetObject;
-        foreach (TargetObject targetObject in array)
+        TargetObject[] bubbles = m_GameManager.m_TargetObject;
+        foreach (TargetObject targetObject in bubbles)
         {
             if (targetObject == null)
             {
