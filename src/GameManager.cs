@@ -417,8 +417,7 @@ public class GameManager : MonoBehaviour
             }
         }
 
-        Vector3 pos = new Vector3(0, 0f, 0f);
-        Instantiate(m_PrefabTouthend, pos + Vector3.up * 1f, new Quaternion(0, 180f, 0f, 0f));
+        Instantiate(m_PrefabTouthend, Vector3.up, new Quaternion(0, 180f, 0f, 0f));
 
         m_Salut.Play();
 
@@ -981,9 +980,8 @@ public class GameManager : MonoBehaviour
     /// Inserts an apostrophe every three digits from the right. With ss counting 3 and 7, 1234567
     /// becomes "1'234'567". The i++ repeats the same digit after the separator.
     /// </summary>
-    string IntToString(string _s)
+    string IntToString(string s)
     {
-        string s = _s;
         if (s.Length > 3)
         {
             string str = string.Empty;
@@ -1717,8 +1715,7 @@ public class GameManager : MonoBehaviour
             else
                 pp = 0;
 
-            int cell = 0;
-            cell = Random.Range(0, cells.Count - 1);
+            int cell = Random.Range(0, cells.Count - 1);
             m_TargetObject2[i].transform.position = cells[cell];
             cells.Remove(cells[cell]);
             m_TargetObject2[i].m_YetFind = false;

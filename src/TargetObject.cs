@@ -89,7 +89,7 @@ public class TargetObject : MonoBehaviour
         if ((Time.time - m_TimeStartBomb) > 8f)
         {
             gameObject.SetActive(false);
-            UnityEngine.Object.Instantiate(m_GameManager.m_PrefabOchky[5], gameObject.transform.position + Vector3.up * 1f, new Quaternion(0f, 180f, 0f, 0f));
+            Instantiate(m_GameManager.m_PrefabOchky[5], gameObject.transform.position + Vector3.up * 1f, new Quaternion(0f, 180f, 0f, 0f));
             m_GameManager.m_CurrentRound += 5;
             m_GameManager.m_TextCurrentRound.text = m_GameManager.m_CurrentRound.ToString();
             m_GameManager.m_Bubble.Play();
