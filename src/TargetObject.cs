@@ -50,7 +50,7 @@ public class TargetObject : MonoBehaviour
     /// </summary>
     private void SetDrag()
     {
-        if (m_rb3d.velocity.magnitude > 2f)
+        if (m_rb3d.velocity.magnitude > m_MinSpeed)
         {
             m_rb3d.drag = Mathf.Sqrt(m_rb3d.velocity.magnitude);
         }
@@ -119,7 +119,7 @@ public class TargetObject : MonoBehaviour
     {
         // Only bubbles at speed 2 or less are pushed. The Z push is |x| - 2.5 times m_KoeffForce:
         // x = 4 gives +1.5 times, x = 1 gives -1.5 times.
-        if (m_rb3d.velocity.magnitude > 2f) return;
+        if (m_rb3d.velocity.magnitude > m_MinSpeed) return;
         float pushZ = Mathf.Abs(this.transform.position.x) - 2.5f;
         Vector3 force = new Vector3(0f, 0f, pushZ) * m_GameManager.m_KoeffForce;
         m_rb3d.AddForce(force, ForceMode.Force);
