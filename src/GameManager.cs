@@ -8,7 +8,7 @@ public class GameManager : MonoBehaviour
 {
     public GameObject m_RoundOne;
 
-    private float m_TimeLateSearchPazzle;
+    private float m_TimeLateSearchPuzzle;
 
     public GameObject m_ResetButton;
 
@@ -178,7 +178,7 @@ public class GameManager : MonoBehaviour
     /// </summary>
     private void Start()
     {
-        m_TimeLateSearchPazzle = 100000f;
+        m_TimeLateSearchPuzzle = 100000f;
         m_SearchingEndRoundPuzzle = false;
         m_TimeDelayInter = 100000f;
         m_TimeDeltaInter = 88f;
@@ -1494,7 +1494,7 @@ public class GameManager : MonoBehaviour
         if (m_ModePlay == 3)
         {
             m_SearchingEndRoundPuzzle = true;
-            m_TimeLateSearchPazzle = Time.time;
+            m_TimeLateSearchPuzzle = Time.time;
         }
 
         m_TimeSearch = Time.time;
@@ -1834,7 +1834,7 @@ public class GameManager : MonoBehaviour
         if (!m_SearchingEndRoundPuzzle)
             return;
 
-        if (Time.time - m_TimeLateSearchPazzle < 2.5f)
+        if (Time.time - m_TimeLateSearchPuzzle < 2.5f)
             return;
 
 
@@ -1866,7 +1866,7 @@ public class GameManager : MonoBehaviour
             }
         }
         m_SearchingEndRoundPuzzle = false;
-        m_TimeLateSearchPazzle = 100000f;
+        m_TimeLateSearchPuzzle = 100000f;
 
         Debug.Log("Ищем конец раунда паззла");
         foreach (TargetObject t in activeBubbles)
