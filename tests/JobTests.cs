@@ -4,12 +4,12 @@ using UnityEngine.Purchasing;
 using Xunit;
 
 /// <summary>
-/// One test a job of shared/jobs.md, through the example's scene and loop.
+/// One test for each thing the game offers a player, through the example's scene and loop.
 /// </summary>
 public class JobTests : GameTest
 {
     [Fact]
-    public void Job01_FirstLaunchShowsTheRulesMakesTheBubblesAndStartsTheAds()
+    public void FirstLaunchShowsTheRulesMakesTheBubblesAndStartsTheAds()
     {
         Assert.True(Game.m_CanvasRules.activeSelf);
         Assert.False(Game.m_CanvasMenu.activeSelf);
@@ -24,7 +24,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void Job02_TheRulesTickIsKeptAndTheArrowSweeps()
+    public void TheRulesTickIsKeptAndTheArrowSweeps()
     {
         Transform arrow = GameObject.Find("Strelka").transform;
         float start = arrow.position.x;
@@ -46,7 +46,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void Job03_MenuTapTogglesTheMenuTheMusicAndTheGear()
+    public void MenuTapTogglesTheMenuTheMusicAndTheGear()
     {
         Transform gear = Game.m_Settings.transform;
         Do("OpenMenu", "wait 3");
@@ -72,7 +72,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void Job04_ModeButtonSetsTheModeAndMovesItsMark()
+    public void ModeButtonSetsTheModeAndMovesItsMark()
     {
         Do("OpenMenu", "click ModePlay3");
         Assert.Equal(3, Game.m_ModePlay);
@@ -80,7 +80,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void Job05_WorldShowsItsSoundMarksAndLights()
+    public void WorldShowsItsSoundMarksAndLights()
     {
         Do("SetModeWorld 3");
         Assert.True(Game.m_WorldNight.activeSelf);
@@ -98,7 +98,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void Job06_LanguageSwitchesObjectsAndTextsAndIsKept()
+    public void LanguageSwitchesObjectsAndTextsAndIsKept()
     {
         Do("ResetLanguage");
         Assert.Equal("Играть", m_Scene.m_Language.m_TextObject[12].text);
@@ -111,7 +111,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void Job07_TimedRoundCountsDownThenShowsAndSavesTheResults()
+    public void TimedRoundCountsDownThenShowsAndSavesTheResults()
     {
         Do("OpenMenu", "click Play");
         Assert.Equal(72, Active(Game.m_TargetObject));
@@ -134,7 +134,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void Job08_HoldingOnAChainPopsItAndEmptyingTheBoardAddsTheBonus()
+    public void HoldingOnAChainPopsItAndEmptyingTheBoardAddsTheBonus()
     {
         Do("OpenMenu", "click Play");
         Place(Game.m_TargetObject, ("red", 0f, 0f), ("red", 1.3f, 0f), ("red", 1.3f, 1.3f));
@@ -153,7 +153,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void Job09_ResetTapScattersAndRelaunchesTheRoundBubbles()
+    public void ResetTapScattersAndRelaunchesTheRoundBubbles()
     {
         Do("OpenMenu", "click Play", "wait 0.1");
         Place(Game.m_TargetObject, Row("red", 3));
@@ -164,7 +164,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void Job10_EndlessAsksForAnAdOrAPurchaseThenShowsAdsWhenDue()
+    public void EndlessAsksForAnAdOrAPurchaseThenShowsAdsWhenDue()
     {
         Do("wait 1", "OpenMenu", "click ModePlay2", "click Play");
         Assert.True(Game.m_CanvasPayArcada.activeSelf);
@@ -186,7 +186,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void Job11_PuzzleFillsTheGridHintsAndReshufflesABoardWithNoGroup()
+    public void PuzzleFillsTheGridHintsAndReshufflesABoardWithNoGroup()
     {
         Do("OpenMenu", "click ModePlay3", "click Play");
         Assert.Equal(96, Active(Game.m_TargetObject2));
@@ -209,7 +209,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void Job12_PayButtonsBuyThroughTheStore()
+    public void PayButtonsBuyThroughTheStore()
     {
         Do("OpenMenu", "OpenPay");
         Assert.True(Game.m_CanvasPay.activeSelf);
@@ -234,7 +234,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void Job13_AdsShowThroughTheAdNetwork()
+    public void AdsShowThroughTheAdNetwork()
     {
         Do("ShowInter", "ShowVideo");
         Assert.Equal(1, Count("Ad network shows an interstitial"));
@@ -243,7 +243,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void Job14_ExitGameEndsTheProgram()
+    public void ExitGameEndsTheProgram()
     {
         Do("ExitGame", "wait 1");
         Assert.True(Application.hasQuit);
