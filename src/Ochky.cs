@@ -1,5 +1,4 @@
 using UnityEngine;
-using System;
 public class Ochky : MonoBehaviour
 {
     private Rigidbody m_rb;
@@ -10,7 +9,7 @@ public class Ochky : MonoBehaviour
     private void Start()
     {
         m_rb = GetComponent<Rigidbody>();
-        _force = UnityEngine.Random.Range(3f, 6f);
+        _force = Random.Range(3f, 6f);
         Destroy(gameObject, 1f);
     }
 

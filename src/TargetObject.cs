@@ -1,5 +1,4 @@
 using UnityEngine;
-using System;
 
 /// <summary>
 /// A bubble, or a bomb when m_Type is "bomba1". Only equal m_Type values chain together. m_IsGol
@@ -138,7 +137,7 @@ public class TargetObject : MonoBehaviour
         if ((Time.time - m_GameManager.m_TimePeriodStart) < m_GameManager.m_DeltaPeriod) return;
 
         m_GameManager.m_TimePeriodStart = Time.time;
-        Vector2 randVel = UnityEngine.Random.insideUnitCircle;
+        Vector2 randVel = Random.insideUnitCircle;
         Vector3 currentVelocity = new Vector3(randVel.x, 0f, randVel.y).normalized * m_GameManager.m_MaxVelocity * 1.1f;
         m_rb3d.velocity = currentVelocity;
     }
