@@ -1440,14 +1440,14 @@ public class GameManager : MonoBehaviour
                 m_BumBubble[i].gameObject.SetActive(false);
 
                 // Also indexes m_PrefabOchky, so that array needs at least 5 entries.
-                int ss = m_CountBubble - 3;
-                if (ss > 4)
-                    ss = 4;
+                int scoreIndex = m_CountBubble - 3;
+                if (scoreIndex > 4)
+                    scoreIndex = 4;
 
-                Instantiate(m_PrefabOchky[ss], m_BumBubble[i].transform.position + Vector3.up * 1f, new Quaternion(0, 180f, 0f, 0f));
+                Instantiate(m_PrefabOchky[scoreIndex], m_BumBubble[i].transform.position + Vector3.up * 1f, new Quaternion(0, 180f, 0f, 0f));
 
                 int points = 0;
-                switch (ss)
+                switch (scoreIndex)
                 {
                     case 0:
                         points = 5;
@@ -1619,8 +1619,8 @@ public class GameManager : MonoBehaviour
     public void Moving2()
     {
         List<Vector3> cells = new List<Vector3>();
-        int ss = 96;
-        for (int i = 0; i < ss; i++)
+        int cellCount = 96;
+        for (int i = 0; i < cellCount; i++)
         {
             // i / 8 is integer division, so CeilToInt only gets a whole number back and the result
             // is the row index.
@@ -1668,8 +1668,8 @@ public class GameManager : MonoBehaviour
         m_TimeSearch = Time.time;
 
         List<Vector3> cells = new List<Vector3>();
-        int ss = 96;
-        for (int i = 0; i < ss; i++)
+        int cellCount = 96;
+        for (int i = 0; i < cellCount; i++)
         {
             float z = -8.5f + Mathf.CeilToInt(i / 8) * 1.3f;
             float x = -4.5f + (i - Mathf.CeilToInt(i / 8) * 8) * 1.3f;
@@ -1688,7 +1688,7 @@ public class GameManager : MonoBehaviour
             cells.Add(v);
         }
 
-        int pp = 0;
+        int prefab = 0;
         for (int i = 0; i < m_TargetObject2.Length; i++)
         {
             if (!m_TargetObject2[i])
@@ -1698,7 +1698,7 @@ public class GameManager : MonoBehaviour
             // old objects end up pointing at destroyed objects.
             Destroy(m_TargetObject2[i].gameObject);
 
-            TargetObject bubble = Instantiate(m_PrefabTarget2[pp], Vector3.zero, new Quaternion(0, 0, 0, 0)).GetComponent<TargetObject>();
+            TargetObject bubble = Instantiate(m_PrefabTarget2[prefab], Vector3.zero, new Quaternion(0, 0, 0, 0)).GetComponent<TargetObject>();
             bubble.m_GameManager = this;
             // The light state is set here because new instances do not inherit the night-world
             // lighting that SetModeWorld applied.
@@ -1710,10 +1710,10 @@ public class GameManager : MonoBehaviour
             m_TargetObject2[i] = bubble;
             // Cycles the prefab index 0,1,2,3,0..., so the four types stay evenly mixed whatever
             // the old bubbles were.
-            if (pp < 3)
-                pp++;
+            if (prefab < 3)
+                prefab++;
             else
-                pp = 0;
+                prefab = 0;
 
             int cell = Random.Range(0, cells.Count - 1);
             m_TargetObject2[i].transform.position = cells[cell];
